@@ -95,7 +95,7 @@ namespace MapControl
         public static CoordTransResult TransToBaiduCoord(string coordinates, MapCoordinateType mapCoordinateType = MapCoordinateType.GOOGLE_SOSO_ALIYUN_MAPABC_AMAP)
         {
             // The enum casts supply the numeric from and to codes expected by the service.
-            string url = string.Format(TRANSFORM_COORDINATE_URL_TEMPLEATE, MAP_KEY_BAI_DU, coordinates, (int)mapCoordinateType, (int)MapCoordinateType.BAIDU_ANGLE);
+            string url = string.Format(TRANSFORM_COORDINATE_URL_TEMPLEATE, MAP_KEY_BAI_DU, coordinates, (int)mapCoordinateType, (int)MapCoordinateType.BAIDU);
             string result = RequestHelper.RequestUrl(url, null, "POST");
             CoordTransResult convCoordRes = null;
             string strMsg = "";
@@ -108,7 +108,7 @@ namespace MapControl
             {
                 strMsg = "转换坐标异常:" + e.Message;
                 // A response that fails to parse gives null; a parsed response can still carry a
-                // non-SUCCESS status.
+                // status other than OK.
                 return null;
             }
 
@@ -129,67 +129,6 @@ namespace MapControl
         public CoordTransStatus status { get; set; }
         public Coordinate[] result { get; set; }
     }
-    /// <summary>
-    /// 坐标转换的状态码
-    /// </summary>
-    public enum CoordTransStatus
-    {
-        SUCCESS = 0,
-        INVALID_COORD = 21,
-        TOO_MANY_COORDS_SINGLE_REQ = 22,
-        NO_COORD = 24,
-        INVALID_CLIENT = 25,
-        NO_DST_COORD_TYPE = 29
-
-
-    }
-
-    /// <summary>
-    /// 百度地图API坐标类型。
-    /// </summary>
-    public enum MapCoordinateType
-    {
-        /// <summary>
-        /// 原始GPS坐标，GPS设备返回的角度坐标。
-        /// </summary>
-        GPS_ANGLE = 1,
-
-        /// <summary>
-        /// GPS坐标，GPS设备返回的弧度坐标。
-        /// </summary>
-        GPS_ARC = 2,
-
-        /// <summary>
-        /// 搜狗坐标，如sogou地图sdk获取的坐标。
-        /// </summary>
-        SOSO_ANGLE = 3,
-
-        /// <summary>
-        /// 图吧坐标，如图吧地图sdk获取的坐标。
-        /// </summary>
-        SOSO_ARC = 4,
-
-        /// <summary>
-        /// google地图，soso地图，aliyun地图，mapabc地图和amap地图所用坐标。
-        /// </summary>
-        GOOGLE_SOSO_ALIYUN_MAPABC_AMAP,
-
-        /// <summary>
-        /// 百度地图采用的经纬度坐标。
-        /// </summary>
-        BAIDU_ANGLE = 5,
-
-        /// <summary>
-        /// mapbar地图坐标。
-        /// </summary>
-        MAPBAR_ARC = 6,
-
-        /// <summary>
-        /// 51地图坐标。
-        /// </summary>
-        ARC_51 = 8
-    }
-
     /// <summary>
     /// 百度地图中的Coordinate API实体对象。
     /// </summary>

@@ -358,7 +358,7 @@ namespace MapControl
             sb.Append("lineName:'" + entity.LineName + "',");
             sb.Append("lineCaption:'" + entity.LineCaption + "',");
             sb.Append("id:'" + entity.LineId + "',");
-            sb.Append("shouOrAutoLine:'" + 1 + "',");
+            sb.Append("shouOrAutoLine:'" + entity.ShouOrAutoLine + "',");
             sb.Append("userId:'" + entity.UserId + "',");
             // The trailing ';' separators are removed so the page does not see an empty last
             // point.
@@ -589,6 +589,7 @@ namespace MapControl
         /// <param name="wbMap"></param>
         public static void MoveToCenter(System.Windows.Forms.WebBrowser wbMap)
         {
+            wbMap.Document.InvokeScript("MoveToCenter");
         }
         #endregion
     }

@@ -85,7 +85,7 @@ namespace MapControl
         public void OpenMap(object oInvoke, string sMapName)
         {
             objInvoke = oInvoke;
-            // The name goes only to MapHelper; this control's mapName field is left as it was.
+            mapName = sMapName;
             MapHelper.mapName = sMapName;
             MapHelper.LoadMap(wbMap, this);
         }
@@ -105,9 +105,7 @@ namespace MapControl
             switch (opType)
             {
                 case MapMethod.RefreshMap:
-                    // RefreshMap reloads with the public mapName field, which is "baidu" unless
-                    // changed. It does not use the name last passed to OpenMap, so set mapName
-                    // before refreshing into a different map.
+                    // RefreshMap reloads with the public mapName field, which OpenMap sets.
                     MapHelper.mapName = mapName;
                     MapHelper.LoadMap(wbMap, this);
                     break;
@@ -145,7 +143,7 @@ namespace MapControl
                     break;
                 case MapMethod.AddMark:
                     // Codes given to AddDrawing in this switch: 1 marker, 2 line, 3 rectangle, 4
-                    // polygon, 5 circle.
+                    // circle, 5 polygon.
                     MapHelper.AddDrawing(wbMap, 1);
                     break;
                 case MapMethod.ShowMark:
@@ -182,10 +180,10 @@ namespace MapControl
                     MapHelper.AddDrawing(wbMap, 3);
                     break;
                 case MapMethod.AddPolygon:
-                    MapHelper.AddDrawing(wbMap, 4);
+                    MapHelper.AddDrawing(wbMap, 5);
                     break;
                 case MapMethod.AddCircle:
-                    MapHelper.AddDrawing(wbMap, 5);
+                    MapHelper.AddDrawing(wbMap, 4);
                     break;
                 case MapMethod.ShowRect:
                     MapHelper.ClearCirlceAndRedQuYu(wbMap);
@@ -490,6 +488,7 @@ namespace MapControl
 
         public void MoveToCenter()
         {
+            MapHelper.MoveToCenter(wbMap);
         }
 
         /// <summary>
