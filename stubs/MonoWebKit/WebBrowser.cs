@@ -55,8 +55,8 @@ namespace Mono.WebKit
             js.SetValue("external", ((System.Windows.Forms.WebBrowser)owner).ObjectForScripting);
             js.SetValue("setTimeout", new Func<JsValue, double, int>((f, ms) => StartTimer(f, ms, false)));
             js.SetValue("setInterval", new Func<JsValue, double, int>((f, ms) => StartTimer(f, ms, true)));
-            js.SetValue("clearTimeout", new Action<int>(StopTimer));
-            js.SetValue("clearInterval", new Action<int>(StopTimer));
+            js.SetValue("clearTimeout", new Action<JsValue>(StopTimer));
+            js.SetValue("clearInterval", new Action<JsValue>(StopTimer));
             js.SetValue("alert", new Action<string>(text => Console.Error.WriteLine("alert: " + text)));
             js.SetValue("__loadScript", new Action<JsValue>(LoadScript));
             js.Execute(Resource("dom.js"));
@@ -142,7 +142,7 @@ namespace Mono.WebKit
             {
                 if (!repeat)
                 {
-                    StopTimer(id);
+                    StopTimer(new JsValue(id));
                 }
                 Call(() => callback.Invoke());
             };
@@ -151,13 +151,13 @@ namespace Mono.WebKit
             return id;
         }
 
-        void StopTimer(int id)
+        void StopTimer(JsValue id)
         {
             Timer timer;
-            if (timers.TryGetValue(id, out timer))
+            if (id.IsNumber() && timers.TryGetValue((int)id.AsNumber(), out timer))
             {
                 timer.Dispose();
-                timers.Remove(id);
+                timers.Remove((int)id.AsNumber());
             }
         }
 
