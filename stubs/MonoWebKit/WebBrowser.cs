@@ -1,7 +1,7 @@
 // Stand-in for a browser engine, not a browser. Mono's WebBrowser loads it when
 // MONO_BROWSER_ENGINE=webkit (an assembly named mono-webkit beside the program). It reads the local
 // page, runs its scripts in Jint (ES5) with the small window and document of dom.js, and runs the
-// stand-ins of the map APIs (bmap.js) for their script addresses. Nothing is drawn.
+// stand-ins of the map APIs (stub.js with bmap.js or amap.js) for their script addresses. Nothing is drawn.
 // Mono's HtmlDocument.InvokeScript hands the engine eval ('name("a",1)'); with string arguments
 // wrapped in double quotes but not escaped: when the page function declares one parameter, all that
 // stands between the parentheses is that one argument, else the arguments are split at commas
@@ -28,6 +28,7 @@ namespace Mono.WebKit
         static readonly Dictionary<string, string> ApiStandIns = new Dictionary<string, string>
         {
             { "api.map.baidu.com", "bmap.js" },
+            { "webapi.amap.com", "amap.js" },
         };
 
         Control owner;
@@ -104,6 +105,10 @@ namespace Mono.WebKit
             }
             else if (ApiStandIns.ContainsKey(source.Host) && !apisRun.Contains(source.Host))
             {
+                if (apisRun.Count == 0)
+                {
+                    RunGlobal(Resource("stub.js"));
+                }
                 apisRun.Add(source.Host);
                 RunGlobal(Resource(ApiStandIns[source.Host]));
             }

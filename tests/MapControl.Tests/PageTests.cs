@@ -9,23 +9,39 @@ using Xunit;
 
 namespace MapControl.Tests
 {
+    public class BaiduPageTests : PageTests
+    {
+        public BaiduPageTests() : base("baidu")
+        {
+        }
+    }
+
+    public class MapabcPageTests : PageTests
+    {
+        public MapabcPageTests() : base("mapabc")
+        {
+        }
+    }
+
     /// <summary>
-    /// The page's jobs through UCMapControl as a host uses it, with Map/baidu.html in the browser
-    /// engine stand-in and the map API stand-in.
+    /// The page's jobs through UCMapControl as a host uses it, with Map/&lt;mapName&gt;.html in the
+    /// browser engine stand-in and the map API stand-in.
     /// </summary>
-    public class PageTests : IDisposable
+    public abstract class PageTests : IDisposable
     {
         readonly Form form = new Form();
         readonly UCMapControl map = new UCMapControl();
         readonly MapHost host = new MapHost();
         readonly WebBrowser browser;
+        readonly string mapName;
 
-        public PageTests()
+        protected PageTests(string mapName)
         {
+            this.mapName = mapName;
             host.Control = map;
             form.Controls.Add(map);
             browser = map.Controls.OfType<WebBrowser>().Single();
-            map.OpenMap(host, "baidu");
+            map.OpenMap(host, mapName);
             Assert.True(host.Heard("Map_DocumentCompleted_CallBack:"));
             map.InitMap(new MapConfigEntity { map_key = "KEY", blng = 116.0, blat = 39.0, zoom = 10, is_get_address = 1 });
             Assert.True(host.Heard("GetMapDefaultView_CallBack:116.38672|39.90805|8"));
@@ -69,6 +85,14 @@ namespace MapControl.Tests
         }
 
         [Fact]
+        public void RefreshMapReloadsTheOpenedMap()
+        {
+            map.OperationMap(MapMethod.RefreshMap);
+            Assert.True(MapHost.Pump(() => host.Calls.Count(c => c == "Map_DocumentCompleted_CallBack:") == 2));
+            Assert.EndsWith(mapName + ".html", browser.Url.ToString());
+        }
+
+        [Fact]
         public void ZoomFullViewPanAndTools()
         {
             map.OperationMap(MapMethod.ZoomIn);
@@ -84,7 +108,7 @@ namespace MapControl.Tests
             User("__user_box", 116.0, 39.0, 117.0, 40.0);
             Assert.Equal(7, (int)State()["zoom"]);
             map.OperationMap(MapMethod.Rule);
-            Assert.Equal("DistanceTool", (string)State()["tool"]);
+            Assert.Equal("rule", (string)State()["tool"]);
             map.OperationMap(MapMethod.Pan);
             Assert.Equal(JTokenType.Null, State()["tool"].Type);
             map.OperationMap(MapMethod.MapFullView);
