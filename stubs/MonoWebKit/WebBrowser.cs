@@ -61,10 +61,6 @@ namespace Mono.WebKit
             js.SetValue("alert", new Action<string>(text => Console.Error.WriteLine("alert: " + text)));
             js.SetValue("__loadScript", new Action<JsValue>(LoadScript));
             js.Execute(Resource("dom.js"));
-            foreach (Match m in Regex.Matches(html, "<(\\w+)[^>]*\\sid=\"([^\"]+)\""))
-            {
-                js.Invoke("__addElement", m.Groups[1].Value, m.Groups[2].Value);
-            }
             foreach (Match m in Regex.Matches(html, "<script([^>]*)>([\\s\\S]*?)</script>", RegexOptions.IgnoreCase))
             {
                 Match src = Regex.Match(m.Groups[1].Value, "src=\"([^\"]+)\"");

@@ -10,19 +10,8 @@
     }
 
     A.LngLat = function (lng, lat) { this.lng = +lng; this.lat = +lat; };
-    A.LngLat.prototype.getLng = function () { return this.lng; };
-    A.LngLat.prototype.getLat = function () { return this.lat; };
     s.point = function (p) { return p instanceof A.LngLat ? p : new A.LngLat(p[0] === undefined ? p.lng : p[0], p[1] === undefined ? p.lat : p[1]); };
     A.Pixel = function (x, y) { this.x = x; this.y = y; };
-    A.Bounds = function (sw, ne) { this.sw = sw; this.ne = ne; };
-    A.Bounds.prototype = {
-        getSouthWest: function () { return this.sw; },
-        getNorthEast: function () { return this.ne; },
-        contains: function (p) {
-            p = s.point(p);
-            return p.lng >= this.sw.lng && p.lng <= this.ne.lng && p.lat >= this.sw.lat && p.lat <= this.ne.lat;
-        }
-    };
     A.InfoWindow = function (opts) { this.content = opts.content; };
     A.InfoWindow.prototype.open = function (map, p) { map.infoWindow = { content: this.content, point: s.point(p) }; };
     A.Text = overlay('label', function (opts) { this.content = opts.text; this.point = s.point(opts.position); });
@@ -31,10 +20,6 @@
     A.Marker.prototype.setAngle = function (angle) { this.angle = angle; };
     A.Polyline = overlay('polyline', function (opts) { this.path = s.points(opts.path || []); });
     A.Polygon = overlay('polygon', function (opts) { this.path = s.points(opts.path || []); });
-    A.Polygon.prototype.getBounds = function () {
-        var c = s.corners(this.path);
-        return new A.Bounds(s.point(c[0]), s.point(c[1]));
-    };
     A.Circle = overlay('circle', function (opts) { this.point = s.point(opts.center); this.radius = +opts.radius; });
     s.make = {
         marker: function (p) { return new A.Marker({ position: p }); },
@@ -52,7 +37,7 @@
     }, 'on', 'off');
     var M = A.Map.prototype;
     M.setZoomAndCenter = function (zoom, p) { s.setZoom(zoom); this.center = s.point(p); };
-    M.setCenter = M.panTo = function (p) { this.center = s.point(p); };
+    M.panTo = function (p) { this.center = s.point(p); };
     M.getCenter = function () { return this.center; };
     M.getZoom = function () { return this.zoom; };
     M.zoomIn = function () { s.setZoom(this.zoom + 1); };

@@ -9,27 +9,14 @@
     B.Point = function (lng, lat) { this.lng = +lng; this.lat = +lat; };
     s.point = function (p) { return p instanceof B.Point ? p : new B.Point(p[0] === undefined ? p.lng : p[0], p[1] === undefined ? p.lat : p[1]); };
     B.Size = function (width, height) { this.width = width; this.height = height; };
-    B.Bounds = function (sw, ne) { this.sw = sw; this.ne = ne; };
-    B.Bounds.prototype = {
-        getSouthWest: function () { return this.sw; },
-        getNorthEast: function () { return this.ne; },
-        containsPoint: function (p) {
-            return p.lng >= this.sw.lng && p.lng <= this.ne.lng && p.lat >= this.sw.lat && p.lat <= this.ne.lat;
-        }
-    };
     B.InfoWindow = function (content) { this.content = content; };
     B.InfoWindow.prototype.getContent = function () { return this.content; };
     B.Label = overlay('label', function (text, opts) { this.content = text; this.point = (opts || {}).position || null; });
     B.Marker = overlay('marker', function (p) { this.point = p; this.rotation = 0; });
     B.Marker.prototype.setLabel = function (label) { this.label = label; };
     B.Marker.prototype.setRotation = function (angle) { this.rotation = angle; };
-    B.Marker.prototype.openInfoWindow = function (iw) { this.map.openInfoWindow(iw, this.point); };
     B.Polyline = overlay('polyline', function (path) { this.path = path.slice(0); });
     B.Polygon = overlay('polygon', function (path) { this.path = path.slice(0); });
-    B.Polygon.prototype.getBounds = function () {
-        var c = s.corners(this.path);
-        return new B.Bounds(s.point(c[0]), s.point(c[1]));
-    };
     B.Circle = overlay('circle', function (c, r) { this.point = c; this.radius = +r; });
     s.make = {
         marker: function (p) { return new B.Marker(p); },
@@ -42,7 +29,7 @@
     B.Map = s.events(function () { s.Map(this); }, 'addEventListener', 'removeEventListener');
     var M = B.Map.prototype;
     M.centerAndZoom = function (p, zoom) { this.center = p; s.setZoom(zoom); };
-    M.setCenter = M.panTo = function (p) { this.center = p; };
+    M.panTo = function (p) { this.center = p; };
     M.getCenter = function () { return this.center; };
     M.getZoom = function () { return this.zoom; };
     M.zoomIn = function () { s.setZoom(this.zoom + 1); };
