@@ -4,6 +4,8 @@ var cfg, onDrawn, onPick;
 var marks = [], lines = [], keyPoints = [], luDuanPoints = [], picked = [], shapes = [], areas = [];
 var editing = {}, vehicles = {}, vehArray = [], tracks = {}, temps = {}, tempCount = 0;
 var replay = { points: [], index: -1, step: 1000, timer: null, draw: false, marker: null, line: null };
+// 区域（矩形、圆形、多边形）的样式，由各页面的api使用
+var areaStyle = { strokeColor: 'red', strokeWeight: 2, fillOpacity: 0.2 };
 
 function P(lng, lat) { return api.point(parseFloat(lng), parseFloat(lat)); }
 function toPoints(text) {
