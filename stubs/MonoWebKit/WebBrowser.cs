@@ -56,8 +56,8 @@ namespace Mono.WebKit
             js.SetValue("external", ((System.Windows.Forms.WebBrowser)owner).ObjectForScripting);
             js.SetValue("setTimeout", new Func<JsValue, double, int>((f, ms) => StartTimer(f, ms, false)));
             js.SetValue("setInterval", new Func<JsValue, double, int>((f, ms) => StartTimer(f, ms, true)));
-            js.SetValue("clearTimeout", new Action<JsValue>(StopTimer));
-            js.SetValue("clearInterval", new Action<JsValue>(StopTimer));
+            js.SetValue("clearTimeout", new Action<JsValue>(ClearTimer));
+            js.SetValue("clearInterval", new Action<JsValue>(ClearTimer));
             js.SetValue("alert", new Action<string>(text => Console.Error.WriteLine("alert: " + text)));
             js.SetValue("__loadScript", new Action<JsValue>(LoadScript));
             js.Execute(Resource("dom.js"));
@@ -143,7 +143,7 @@ namespace Mono.WebKit
             {
                 if (!repeat)
                 {
-                    StopTimer(new JsValue(id));
+                    StopTimer(id);
                 }
                 Call(() => callback.Invoke());
             };
@@ -152,13 +152,24 @@ namespace Mono.WebKit
             return id;
         }
 
-        void StopTimer(JsValue id)
+        /// <summary>
+        /// clearTimeout and clearInterval: as in a browser, a value that is no timer's id is ignored.
+        /// </summary>
+        void ClearTimer(JsValue id)
+        {
+            if (id.IsNumber())
+            {
+                StopTimer((int)id.AsNumber());
+            }
+        }
+
+        void StopTimer(int id)
         {
             Timer timer;
-            if (id.IsNumber() && timers.TryGetValue((int)id.AsNumber(), out timer))
+            if (timers.TryGetValue(id, out timer))
             {
                 timer.Dispose();
-                timers.Remove((int)id.AsNumber());
+                timers.Remove(id);
             }
         }
 
