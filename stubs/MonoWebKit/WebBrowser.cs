@@ -6,6 +6,7 @@
 // wrapped in double quotes but not escaped: when the page function declares one parameter, all that
 // stands between the parentheses is that one argument, else the arguments are split at commas
 // outside quotes.
+// Reload leaves the page as it is: Mono's WebBrowser calls Refresh to repaint, and nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -258,12 +259,20 @@ namespace Mono.WebKit
 
         public void Reload()
         {
-            Go(url);
+            Reload(ReloadOption.None);
         }
 
+        /// <summary>
+        /// Mono's WebBrowser calls Refresh to repaint, as when a dialog disables the form, and forgets
+        /// its document first. Nothing is drawn, so the page stays as it is and the control gets its
+        /// document back; with no page loaded, nothing happens.
+        /// </summary>
         public void Reload(ReloadOption option)
         {
-            Go(url);
+            if (document != null)
+            {
+                typeof(WebBrowserBase).GetField("documentReady", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, true);
+            }
         }
 
         public void Resize(int width, int height)

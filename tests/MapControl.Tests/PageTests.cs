@@ -77,11 +77,48 @@ namespace MapControl.Tests
             return new VehicleEntity { DeviceID = id, Cph = "京A" + id, Lng = mapLng - 0.01, Lat = mapLat - 0.01, MapLng = mapLng, MapLat = mapLat, Angle = "90" };
         }
 
+        /// <summary>
+        /// Opens a map that has no page and closes the message box that this shows; gives the box's
+        /// title, or null when none was shown.
+        /// </summary>
+        static string OpenUnknownMap(UCMapControl control, MapHost host)
+        {
+            string title = null;
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                    if (box != null)
+                    {
+                        title = box.Text;
+                        box.Close();
+                    }
+                };
+                timer.Start();
+                control.OpenMap(host, "nosuch");
+            }
+            return title;
+        }
+
         [Fact]
-        public void OpenAndInitReportTheDefaultView()
+        public void OpenAndInitReportTheDefaultViewAndAnUnknownMapIsRefused()
         {
             Assert.Equal(116.38672, map.DefaultView.blng);
             Assert.Equal(8, (int)State()["zoom"]);
+            using (Form other = new Form())
+            {
+                UCMapControl unopened = new UCMapControl();
+                other.Controls.Add(unopened);
+                other.Show();
+                Assert.Equal("打开地图", OpenUnknownMap(unopened, new MapHost()));
+            }
+            map.OperationMap(MapMethod.ShowMark);
+            form.Show();
+            Assert.Equal("打开地图", OpenUnknownMap(map, host));
+            Assert.Equal(8, (int)State()["zoom"]);
+            Assert.Single(Overlays("marker"));
+            Assert.Single(host.Calls, "Map_DocumentCompleted_CallBack:");
         }
 
         [Fact]
