@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System;
+using System.Globalization;
 using System.Web;
 
 namespace MapControl
@@ -29,9 +30,9 @@ namespace MapControl
             // string rather than null.
             string Location = "";
 
-            // Coordinate takes x as longitude and y as latitude. The default double-to-string
-            // conversion uses the current culture.
-            Coordinate coordinate = new Coordinate(lng.ToString(), lat.ToString());
+            // Coordinate takes x as longitude and y as latitude, written with a decimal point
+            // whatever the current culture.
+            Coordinate coordinate = new Coordinate(lng.ToString(CultureInfo.InvariantCulture), lat.ToString(CultureInfo.InvariantCulture));
             CoordLocationResult coordLocationResult = FetchLocation(coordinate);
 
             if (coordLocationResult != null)

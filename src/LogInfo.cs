@@ -31,15 +31,20 @@ namespace MapControl
                 //创建写入流
                 fs = new FileStream(sFileName, FileMode.Create, FileAccess.Write);
             }
-            // Neither stream is closed if an exception occurs here, because no using block is
-            // used.
+            // Both streams are closed even if the write fails.
             StreamWriter sw = new StreamWriter(fs);
-            //写入内容到文件流
-            sw.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss") + "   ---   " + strLog);
-            //关闭写入流
-            sw.Close();
-            //关闭输出流
-            fs.Close();
+            try
+            {
+                //写入内容到文件流
+                sw.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss") + "   ---   " + strLog);
+            }
+            finally
+            {
+                //关闭写入流
+                sw.Close();
+                //关闭输出流
+                fs.Close();
+            }
         }
     }
 }

@@ -4,6 +4,7 @@ using Newtonsoft.Json.Serialization;
 using System;
 using System.IO;
 using System.Text;
+using System.Web;
 using System.Windows.Forms;
 
 namespace MapControl
@@ -355,8 +356,8 @@ namespace MapControl
             StringBuilder sb = new StringBuilder();
             sb.Append("[");
             sb.Append("{");
-            sb.Append("lineName:'" + entity.LineName + "',");
-            sb.Append("lineCaption:'" + entity.LineCaption + "',");
+            sb.Append("lineName:'" + HttpUtility.JavaScriptStringEncode(entity.LineName) + "',");
+            sb.Append("lineCaption:'" + HttpUtility.JavaScriptStringEncode(entity.LineCaption) + "',");
             sb.Append("id:'" + entity.LineId + "',");
             sb.Append("shouOrAutoLine:'" + entity.ShouOrAutoLine + "',");
             sb.Append("userId:'" + entity.UserId + "',");
@@ -397,9 +398,9 @@ namespace MapControl
             sb.Append("[");
             sb.Append("{");
             sb.Append("Id:'" + entity.Id + "',");
-            sb.Append("KeyPointName:'" + entity.KeyPointName + "',");
+            sb.Append("KeyPointName:'" + HttpUtility.JavaScriptStringEncode(entity.KeyPointName) + "',");
             sb.Append("lineWidth:'" + entity.LineWidth + "',");
-            sb.Append("lineName:'" + lineName + "',");
+            sb.Append("lineName:'" + HttpUtility.JavaScriptStringEncode(lineName) + "',");
             sb.Append("lng:'" + entity.Lng + "',");
             sb.Append("lat:'" + entity.Lat + "',");
             sb.Append("basicLng:'" + entity.RealLng + "',");
@@ -442,9 +443,9 @@ namespace MapControl
             sb.Append("[");
             sb.Append("{");
             sb.Append("Id:'" + entity.LuDuanId + "',");
-            sb.Append("PointName:'" + entity.LuDuanName + "',");
+            sb.Append("PointName:'" + HttpUtility.JavaScriptStringEncode(entity.LuDuanName) + "',");
             sb.Append("PointWidth:'" + entity.LuDuanWidth + "',");
-            sb.Append("lineName:'" + lineName + "',");
+            sb.Append("lineName:'" + HttpUtility.JavaScriptStringEncode(lineName) + "',");
             sb.Append("StartTime:'" + entity.StartTime + "',");
             sb.Append("EndTime:'" + entity.EndTime + "',");
             sb.Append("MaxSpeed:'" + entity.LuDuanMaxSpeed + "',");

@@ -54,19 +54,20 @@ namespace MapControl
                 MemoryStream msResponse = new MemoryStream();
                 long bufferSize = 1024;
                 byte[] buffer = new byte[bufferSize];
-                // The loop is driven by the declared Content-Length. If the server sends no length
-                // (-1) or zero, nothing is read and an empty string is returned.
-                long contentLength = webResponse.ContentLength;
-                while (contentLength > 0)
+                // The body is read until the stream ends, so a reply without a Content-Length
+                // (chunked, or closed by the server) is read whole, and one cut short ends the loop.
+                // The response and its stream are closed even when reading fails.
+                using (webResponse)
+                using (stream)
                 {
+                    int length;
                     // Read may return fewer than 1024 bytes, so only the count actually read is
-                    // written and subtracted.
-                    int length = stream.Read(buffer, 0, Convert.ToInt32(bufferSize));
-                    msResponse.Write(buffer, 0, length);
-                    contentLength -= length;
+                    // written.
+                    while ((length = stream.Read(buffer, 0, Convert.ToInt32(bufferSize))) > 0)
+                    {
+                        msResponse.Write(buffer, 0, length);
+                    }
                 }
-                stream.Close();
-                webResponse.Close();
                 string strResponse = System.Text.Encoding.UTF8.GetString(msResponse.ToArray());
 
                 return strResponse;

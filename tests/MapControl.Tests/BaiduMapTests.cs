@@ -1,5 +1,11 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using MapControl;
 using Xunit;
 
@@ -46,6 +52,41 @@ namespace MapControl.Tests
         public void RequestGivesTheErrorMessageWhenNothingAnswers()
         {
             Assert.Contains("refused", RequestHelper.RequestUrl("http://localhost:1/", null), StringComparison.OrdinalIgnoreCase);
+        }
+
+        [Fact]
+        public void RequestReadsTheBodyToItsEndHoweverItIsSent()
+        {
+            string body = "{\"status\":\"0\"}";
+            Assert.Equal(body, RequestHelper.RequestUrl(Reply("Connection: close\r\n\r\n" + body), null));
+            Assert.Equal(body, RequestHelper.RequestUrl(Reply("Transfer-Encoding: chunked\r\n\r\n" + body.Length.ToString("x") + "\r\n" + body + "\r\n0\r\n\r\n"), null));
+            Task<string> cut = Task.Run(() => RequestHelper.RequestUrl(Reply("Content-Length: 100\r\n\r\n" + body), null));
+            Assert.True(cut.Wait(TimeSpan.FromSeconds(10)), "a reply cut short is waited on for ever");
+        }
+
+        /// <summary>
+        /// Answers one request on localhost with a 200 reply of the given headers and body, then
+        /// closes the connection; returns the address.
+        /// </summary>
+        static string Reply(string rest)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            ThreadPool.QueueUserWorkItem(state =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                using (NetworkStream stream = client.GetStream())
+                {
+                    StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+                    while (!string.IsNullOrEmpty(reader.ReadLine()))
+                    {
+                    }
+                    byte[] reply = Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\n" + rest);
+                    stream.Write(reply, 0, reply.Length);
+                }
+                listener.Stop();
+            });
+            return "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
         }
     }
 }
