@@ -53,8 +53,7 @@ namespace MapControl
         {
             string strMsg = "";
 
-            string url = "";
-            url = string.Format(GEOCODING_COORDINATE_URL_TEMPLATE, MAP_KEY_BAI_DU, coordinates);
+            string url = string.Format(GEOCODING_COORDINATE_URL_TEMPLATE, MAP_KEY_BAI_DU, coordinates);
 
             // The query travels in the URL; the POST body is empty.
             string result = RequestHelper.RequestUrl(url, null, "POST");

@@ -127,8 +127,6 @@ namespace MapControl
             else
             {
                 string[] res = new string[] { "0", "0" };
-                res[0] = "0";
-                res[1] = "0";
 
                 return res;
             }

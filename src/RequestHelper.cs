@@ -52,7 +52,7 @@ namespace MapControl
                 //3. 获得响应中的输入流 （可以用来解析HTTP请求服务器端 发送的数据）
                 Stream stream = webResponse.GetResponseStream();
                 MemoryStream msResponse = new MemoryStream();
-                long bufferSize = 1024;
+                int bufferSize = 1024;
                 byte[] buffer = new byte[bufferSize];
                 // The body is read until the stream ends, so a reply without a Content-Length
                 // (chunked, or closed by the server) is read whole, and one cut short ends the loop.
@@ -63,7 +63,7 @@ namespace MapControl
                     int length;
                     // Read may return fewer than 1024 bytes, so only the count actually read is
                     // written.
-                    while ((length = stream.Read(buffer, 0, Convert.ToInt32(bufferSize))) > 0)
+                    while ((length = stream.Read(buffer, 0, bufferSize)) > 0)
                     {
                         msResponse.Write(buffer, 0, length);
                     }
