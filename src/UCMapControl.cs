@@ -661,13 +661,13 @@ namespace MapControl
 
         }
 
-        public void TempDrawRect_CallBack(string points,string aa)
+        public void TempDrawRect_CallBack(string points,string tempAreaId)
         {
             if (objInvoke != null)
             {
                 Type myType = objInvoke.GetType();
                 MethodInfo method = myType.GetMethod("TempDrawRect_CallBack");
-                method.Invoke(objInvoke, new object[] { points ,aa });
+                method.Invoke(objInvoke, new object[] { points ,tempAreaId });
             }
         }
 
@@ -675,23 +675,23 @@ namespace MapControl
         /// <summary>
         /// The radius arrives as a whole number and is forwarded unchanged with the centre.
         /// </summary>
-        public void TempDrawCircle_CallBack(double lng, double lat,int banjing,string aa)
+        public void TempDrawCircle_CallBack(double lng, double lat,int banjing,string tempAreaId)
         {
             if (objInvoke != null)
             {
                 Type myType = objInvoke.GetType();
                 MethodInfo method = myType.GetMethod("TempDrawCircle_CallBack");
-                method.Invoke(objInvoke, new object[] { lng,lat,banjing,aa });
+                method.Invoke(objInvoke, new object[] { lng,lat,banjing,tempAreaId });
             }
         }
 
-        public void TempDrawPolygon_CallBack(string points,string aa)
+        public void TempDrawPolygon_CallBack(string points,string tempAreaId)
         {
             if (objInvoke != null)
             {
                 Type myType = objInvoke.GetType();
                 MethodInfo method = myType.GetMethod("TempDrawPolygon_CallBack");
-                method.Invoke(objInvoke, new object[] { points,aa});
+                method.Invoke(objInvoke, new object[] { points,tempAreaId});
             }
         }
 
@@ -703,12 +703,12 @@ namespace MapControl
             this.wbMap.Document.InvokeScript("ClearTempDrewArea");
         }
         /// <summary>
-        /// Removes the single temporary area identified by aa; ClearTempDrawArea removes all of
-        /// them.
+        /// Removes the single temporary area identified by tempAreaId; ClearTempDrawArea removes
+        /// all of them.
         /// </summary>
-        public void ClearArea(string aa)
+        public void ClearArea(string tempAreaId)
         {
-            this.wbMap.Document.InvokeScript("ClearZhiDingTempDrawArea",new object[]{aa});
+            this.wbMap.Document.InvokeScript("ClearZhiDingTempDrawArea",new object[]{tempAreaId});
         }
     }
 }

@@ -119,19 +119,19 @@ namespace MapControlDemo
             Print("SortPlayRowNumber_CallBack", num);
         }
 
-        public void TempDrawRect_CallBack(string points, string aa)
+        public void TempDrawRect_CallBack(string points, string tempAreaId)
         {
-            Print("TempDrawRect_CallBack", points, aa);
+            Print("TempDrawRect_CallBack", points, tempAreaId);
         }
 
-        public void TempDrawCircle_CallBack(double lng, double lat, int radius, string aa)
+        public void TempDrawCircle_CallBack(double lng, double lat, int radius, string tempAreaId)
         {
-            Print("TempDrawCircle_CallBack", lng, lat, radius, aa);
+            Print("TempDrawCircle_CallBack", lng, lat, radius, tempAreaId);
         }
 
-        public void TempDrawPolygon_CallBack(string points, string aa)
+        public void TempDrawPolygon_CallBack(string points, string tempAreaId)
         {
-            Print("TempDrawPolygon_CallBack", points, aa);
+            Print("TempDrawPolygon_CallBack", points, tempAreaId);
         }
 
         /// <summary>

@@ -379,9 +379,9 @@ function MoveToLocationInHisMap(index) { playTo(index); }
 
 // 临时区域
 function tempArea(o) {
-    var aa = 'temp' + (++tempCount);
-    temps[aa] = o;
-    return aa;
+    var tempAreaId = 'temp' + (++tempCount);
+    temps[tempAreaId] = o;
+    return tempAreaId;
 }
 function TempDrawRecQuYu() {
     draw('rectangle', function (o) { window.external.TempDrawRect_CallBack(pathText(o.getPath()), tempArea(o)); });
@@ -397,10 +397,10 @@ function TempDrawDuoBianXing() {
 }
 function setPan() { closeTools(); }
 function ClearTempDrewArea() {
-    for (var aa in temps) api.remove(temps[aa]);
+    for (var tempAreaId in temps) api.remove(temps[tempAreaId]);
     temps = {};
 }
-function ClearZhiDingTempDrawArea(aa) {
-    if (temps[aa]) api.remove(temps[aa]);
-    delete temps[aa];
+function ClearZhiDingTempDrawArea(tempAreaId) {
+    if (temps[tempAreaId]) api.remove(temps[tempAreaId]);
+    delete temps[tempAreaId];
 }

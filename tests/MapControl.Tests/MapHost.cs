@@ -37,9 +37,9 @@ namespace MapControl.Tests
         public void SaveAreaInMap_CallBack(string points) { Note("SaveAreaInMap_CallBack", points); }
         public void SortPlayRowNumber_CallBack(int num) { Note("SortPlayRowNumber_CallBack", num); }
         public void DispVehInTreeNode(string deviceid) { Note("DispVehInTreeNode", deviceid); }
-        public void TempDrawRect_CallBack(string points, string aa) { Note("TempDrawRect_CallBack", points, aa); }
-        public void TempDrawCircle_CallBack(double lng, double lat, int radius, string aa) { Note("TempDrawCircle_CallBack", lng, lat, radius, aa); }
-        public void TempDrawPolygon_CallBack(string points, string aa) { Note("TempDrawPolygon_CallBack", points, aa); }
+        public void TempDrawRect_CallBack(string points, string tempAreaId) { Note("TempDrawRect_CallBack", points, tempAreaId); }
+        public void TempDrawCircle_CallBack(double lng, double lat, int radius, string tempAreaId) { Note("TempDrawCircle_CallBack", lng, lat, radius, tempAreaId); }
+        public void TempDrawPolygon_CallBack(string points, string tempAreaId) { Note("TempDrawPolygon_CallBack", points, tempAreaId); }
 
         public string GetWeiInfoByLatLng_CallBack(double lng, double lat)
         {
