@@ -6,13 +6,11 @@ namespace MapControl
     #region 地图枚举
     /// <summary>
     /// 地图操作类型枚举
+    /// OperationMap has a case for every value from 0 to 21; any other int cast to MapMethod
+    /// does nothing there. The Description text is only a label.
     /// </summary>
     public enum MapMethod
     {
-        /// <summary>
-        /// OperationMap has a case for every value from 0 to 21; any other int cast to MapMethod
-        /// does nothing there. The Description text is only a label.
-        /// </summary>
         [Description("刷新地图")]
         RefreshMap = 0,
         [Description("全图")]
@@ -99,12 +97,12 @@ namespace MapControl
         _51 = 8
     }
 
+    /// <summary>
+    /// The codes are not contiguous: 0 and 1, then 21, 22, 24 and 25. Compare with the named
+    /// members rather than numeric ranges.
+    /// </summary>
     public enum CoordTransStatus
     {
-        /// <summary>
-        /// The codes are not contiguous: 0 and 1, then 21, 22, 24 and 25. Compare with the named
-        /// members rather than numeric ranges.
-        /// </summary>
         OK = 0,
         INTERNAL_ERROR = 1,
         FROM_ILLEGAL = 21,

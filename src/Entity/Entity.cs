@@ -2,14 +2,12 @@ namespace MapControl.Entity
 {
     /// <summary>
     /// 区域类
+    /// Each shape in an area is stored twice: map coordinates for display and Real values for
+    /// the device coordinates, as the comments below describe. Point lists are held as single
+    /// strings in AreaPoints and AreaRealPoints, not as collections.
     /// </summary>
     public class AreaEntity
     {
-        /// <summary>
-        /// Each shape in an area is stored twice: map coordinates for display and Real values for
-        /// the device coordinates, as the comments below describe. Point lists are held as single
-        /// strings in AreaPoints and AreaRealPoints, not as collections.
-        /// </summary>
         public int VehGroupID { get; set; }
         /// <summary>
         /// 区域Id
@@ -291,13 +289,11 @@ namespace MapControl.Entity
 
     /// <summary>
     /// 地图标注类
+    /// Lng/Lat and RealLng/RealLat carry the same comments below but are separate pairs. As in
+    /// the other entities, one pair holds map coordinates and the other holds real coordinates.
     /// </summary>
     public class MarkerEntity
     {
-        /// <summary>
-        /// Lng/Lat and RealLng/RealLat carry the same comments below but are separate pairs. As in
-        /// the other entities, one pair holds map coordinates and the other holds real coordinates.
-        /// </summary>
         public int NewId { get; set; }
         /// <summary>
         /// 标注名（）
@@ -352,13 +348,11 @@ namespace MapControl.Entity
 
     /// <summary>
     /// 车辆信息类 status = 1
+    /// Passed to MoveToLocation and ClientTrack. Lng/Lat hold GPS coordinates and MapLng/MapLat
+    /// the map ones; the two pairs are not interchangeable.
     /// </summary>
     public class VehicleEntity
     {
-        /// <summary>
-        /// Passed to MoveToLocation and ClientTrack. Lng/Lat hold GPS coordinates and MapLng/MapLat
-        /// the map ones; the two pairs are not interchangeable.
-        /// </summary>
         public int No { get; set; }
 
         public string Cph {get;set;}
